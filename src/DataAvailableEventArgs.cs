@@ -1,0 +1,10 @@
+using System;
+
+namespace ComicToEPUB
+{
+	/// <summary>
+	/// Handler for events that signal data is available.
+	/// </summary>
+	public delegate void DataAvailableHandler(Object sender,
+		DataAvailableEventArgs e);
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ComicToEPUB
+{
+	/// <summary>
+	/// Handler for events announcing a new file.
+	/// </summary>
+	public delegate void NewFileHandler(Object sender,
+		NewFileEventArgs e);
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ComicToEPUB
+{
+	/// <summary>
+	/// Handler for events announcing a new volume.
+	/// </summary>
+	public delegate void NewVolumeHandler(Object sender,
+		NewVolumeEventArgs e);
+}
