@@ -7,4 +7,11 @@ namespace ComicToEPUB
 	/// </summary>
 	public delegate void DataAvailableHandler(Object sender,
 		DataAvailableEventArgs e);
+
+	/// <summary>
+	/// Arguments for events that signal data is available.
+	/// </summary>
+	public class DataAvailableEventArgs : EventArgs
+	{
+	}
 }

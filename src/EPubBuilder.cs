@@ -22,8 +22,7 @@ namespace ComicToEPUB
 ";
 		
 		/// <summary>
-		/// The ##...## markers are replaced in CreateEPUB. There is no ##Date## marker here, so the
-		/// date argument never appears in the output.
+		/// The ##...## markers are replaced in CreateEPUB.
 		/// </summary>
 		private string _opf = @"<?xml version=""1.0"" encoding=""UTF-8"" ?>
 <package version=""2.0"" unique-identifier=""PrimaryID"" xmlns=""http://www.idpf.org/2007/opf"">
@@ -33,6 +32,7 @@ namespace ComicToEPUB
 <dc:identifier id=""PrimaryID"" opf:scheme=""URN"">##UUID##</dc:identifier>
 <dc:language>en</dc:language>
 <dc:publisher>ComicToEPUB</dc:publisher>
+<dc:date>##Date##</dc:date>
 </metadata>
 ##files## 
 <spine toc=""ncx"">
@@ -42,7 +42,7 @@ namespace ComicToEPUB
 ";
 
 		/// <summary>
-		/// There is no ##PAGECOUNT## marker, so only the uid replacement changes this template.
+		/// The ##PAGECOUNT## and ##UUID## markers are replaced in CreateEPUB.
 		/// </summary>
 		private string _ncx = @"<?xml version=""1.0"" encoding=""UTF-8""?>
 <!DOCTYPE ncx PUBLIC ""-//NISO//DTD ncx 2005-1//EN""
@@ -50,7 +50,7 @@ namespace ComicToEPUB
 <ncx xmlns=""http://www.daisy.org/z3986/2005/ncx/"" version=""2005-1"" xml:lang=""en"">
 <head>
 <meta name=""dtb:depth"" content=""0""/>
-<meta name=""dtb:totalPageCount"" content=""0""/>
+<meta name=""dtb:totalPageCount"" content=""##PAGECOUNT##""/>
 <meta name=""dtb:maxPageNumber"" content=""0""/>
 <meta name=""dtb:uid"" content=""##UUID##""/>
 </head>
@@ -66,9 +66,9 @@ namespace ComicToEPUB
 ";
 
 		/// <summary>
-		/// The mimetype file content, written with a trailing newline.
+		/// The mimetype file content, with no trailing newline.
 		/// </summary>
-		private string _mimeType = "application/epub+zip\n";
+		private string _mimeType = "application/epub+zip";
 
 		/// <summary>
 		/// constructor
@@ -80,7 +80,7 @@ namespace ComicToEPUB
 
 		/// <summary>
 		/// Copy the image files to the images directory
-		/// and return a list of file names
+		/// and return a list of file names, sorted by name
 		/// </summary>
 		/// <param name="srcDir">source directory of files</param>
 		/// <param name="workingDir">working directory</param>
@@ -130,6 +130,7 @@ namespace ComicToEPUB
 				} 
 			}
 
+			Array.Sort(filelist, StringComparer.OrdinalIgnoreCase);
 			return filelist;
 		}
 

@@ -7,4 +7,11 @@ namespace ComicToEPUB
 	/// </summary>
 	public delegate void ExtractionProgressHandler(Object sender,
 		ExtractionProgressEventArgs e);
+
+	/// <summary>
+	/// Arguments for extraction progress events.
+	/// </summary>
+	public class ExtractionProgressEventArgs : EventArgs
+	{
+	}
 }

@@ -7,4 +7,11 @@ namespace ComicToEPUB
 	/// </summary>
 	public delegate void MissingVolumeHandler(Object sender,
 		MissingVolumeEventArgs e);
+
+	/// <summary>
+	/// Arguments for events reporting a missing volume.
+	/// </summary>
+	public class MissingVolumeEventArgs : EventArgs
+	{
+	}
 }

@@ -7,4 +7,11 @@ namespace ComicToEPUB
 	/// </summary>
 	public delegate void NewFileHandler(Object sender,
 		NewFileEventArgs e);
+
+	/// <summary>
+	/// Arguments for events announcing a new file.
+	/// </summary>
+	public class NewFileEventArgs : EventArgs
+	{
+	}
 }

@@ -7,4 +7,11 @@ namespace ComicToEPUB
 	/// </summary>
 	public delegate void NewVolumeHandler(Object sender,
 		NewVolumeEventArgs e);
+
+	/// <summary>
+	/// Arguments for events announcing a new volume.
+	/// </summary>
+	public class NewVolumeEventArgs : EventArgs
+	{
+	}
 }

@@ -7,4 +7,11 @@ namespace ComicToEPUB
 	/// </summary>
 	public delegate void PasswordRequiredHandler(Object sender,
 		PasswordRequiredEventArgs e);
+
+	/// <summary>
+	/// Arguments for events that ask for a password.
+	/// </summary>
+	public class PasswordRequiredEventArgs : EventArgs
+	{
+	}
 }

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ComicToEPUB.Tests
+{
+	/// <summary>
+	/// Runs the program as a user does and reads the book it writes.
+	/// </summary>
+	public class ProgramTests
+	{
+		/// <summary>
+		/// A folder of pages, listed out of order and with mixed-case extensions, becomes a book
+		/// whose pages follow the names.
+		/// </summary>
+		[Fact]
+		public void WritesBookWithPagesInNameOrder()
+		{
+			string root;
+			string oldDir;
+			string ops;
+			string opf;
+			string ncx;
+			string uid;
+			string[] names = { "p1.png", "p2.JPG", "P3.gif", "p4.png", "P5.jpg", "p6.GIF" };
+			string[] types = { "image/png", "image/jpeg", "image/gif", "image/png", "image/jpeg", "image/gif" };
+			int[] created = { 3, 0, 5, 1, 4, 2 };
+			int last;
+
+			root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("n"));
+			Directory.CreateDirectory(Path.Combine(root, "pages"));
+			Directory.CreateDirectory(Path.Combine(root, "book"));
+			foreach (int i in created) {
+				File.WriteAllText(Path.Combine(root, "pages", names[i]), names[i]);
+			}
+			File.WriteAllText(Path.Combine(root, "pages", "notes.txt"), "not a page");
+
+			oldDir = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = root;
+			try {
+				Assert.Equal(0, Program.Main(new[] { "pages/", "book/", "Ann Author", "My Comic", "2026" }));
+			} finally {
+				Environment.CurrentDirectory = oldDir;
+			}
+
+			ops = Path.Combine(root, "book", "OPS");
+			Assert.Equal("application/epub+zip", File.ReadAllText(Path.Combine(root, "book", "mimetype")));
+			Assert.Contains("full-path=\"OPS/volume.opf\"",
+				File.ReadAllText(Path.Combine(root, "book", "META-INF", "container.xml")));
+			Assert.DoesNotContain(Directory.GetFileSystemEntries(root, "*", SearchOption.AllDirectories),
+				f => f.Contains("\\"));
+			Assert.Equal(names.OrderBy(n => n, StringComparer.Ordinal),
+				Directory.GetFiles(Path.Combine(ops, "images")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+			Assert.False(File.Exists(Path.Combine(ops, "id007.html")));
+
+			opf = File.ReadAllText(Path.Combine(ops, "volume.opf"));
+			Assert.Contains("<dc:title>My Comic</dc:title>", opf);
+			Assert.Contains(">Ann Author</dc:creator>", opf);
+			Assert.Contains("<dc:date>2026</dc:date>", opf);
+			last = -1;
+			for (int i = 0; i < names.Length; i++) {
+				string id = "id" + (i + 1).ToString("000");
+
+				Assert.Contains("src=\"images/" + names[i] + "\"", File.ReadAllText(Path.Combine(ops, id + ".html")));
+				Assert.Contains("href=\"images/" + names[i] + "\" media-type=\"" + types[i] + "\"", opf);
+				Assert.True(opf.IndexOf("<itemref idref=\"" + id + "\"") > last, id + " out of spine order");
+				last = opf.IndexOf("<itemref idref=\"" + id + "\"");
+			}
+
+			ncx = File.ReadAllText(Path.Combine(ops, "index.ncx"));
+			uid = Regex.Match(opf, "id=\"PrimaryID\"[^>]*>([0-9a-f]{32})<").Groups[1].Value;
+			Assert.Contains("name=\"dtb:totalPageCount\" content=\"6\"", ncx);
+			Assert.Contains("name=\"dtb:uid\" content=\"" + uid + "\"", ncx);
+			Assert.NotEqual("", uid);
+			Directory.Delete(root, true);
+		}
+
+		/// <summary>
+		/// Fewer than five arguments print the usage line and return 1.
+		/// </summary>
+		[Fact]
+		public void TooFewArgumentsReturnOne()
+		{
+			Assert.Equal(1, Program.Main(new[] { "pages/", "book/", "Ann Author", "My Comic" }));
+		}
+	}
+}
