@@ -28,6 +28,7 @@ namespace ComicToEPUB.Tests
 			string[] types = { "image/png", "image/jpeg", "image/gif", "image/png", "image/jpeg", "image/gif" };
 			int[] created = { 3, 0, 5, 1, 4, 2 };
 			int last;
+			int at;
 
 			root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("n"));
 			Directory.CreateDirectory(Path.Combine(root, "pages"));
@@ -65,8 +66,9 @@ namespace ComicToEPUB.Tests
 
 				Assert.Contains("src=\"images/" + names[i] + "\"", File.ReadAllText(Path.Combine(ops, id + ".html")));
 				Assert.Contains("href=\"images/" + names[i] + "\" media-type=\"" + types[i] + "\"", opf);
-				Assert.True(opf.IndexOf("<itemref idref=\"" + id + "\"") > last, id + " out of spine order");
-				last = opf.IndexOf("<itemref idref=\"" + id + "\"");
+				at = opf.IndexOf("<itemref idref=\"" + id + "\"");
+				Assert.True(at > last, id + " out of spine order");
+				last = at;
 			}
 
 			ncx = File.ReadAllText(Path.Combine(ops, "index.ncx"));
