@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 
 namespace ComicToEPUB
 {
@@ -89,8 +90,10 @@ namespace ComicToEPUB
 		{
 			string dstDir;
 
-			// workingDir must already end with a backslash, because these paths are joined without
-			// a separator.
+			// These paths are joined without a separator, so add the backslash first.
+			if (workingDir.EndsWith(@"\") == false) {
+				workingDir += @"\";
+			}
 			dstDir = workingDir + @"OPS\images\";
 			if (!Directory.Exists( workingDir + @"OPS" )) {
 				Directory.CreateDirectory( workingDir + @"OPS" );
@@ -153,9 +156,11 @@ namespace ComicToEPUB
 			string fileListValue;
 			string fileListSpine;
 
-			// This runs before the trailing backslash is added below, so dstPath must already end
-			// with one for the pages to land in OPS. It also writes every page file as a side
-			// effect.
+			if (dstPath.EndsWith(@"\") == false) {
+				dstPath += @"\";
+			}
+
+			// This also writes every page file as a side effect.
 			fileListValue = MakeFileList(dstPath + @"OPS\", fileList);
 
 			WriteFile(dstPath + @"mimetype", _mimeType);
@@ -165,10 +170,6 @@ namespace ComicToEPUB
 			_ncx = _ncx.Replace("##PAGECOUNT##", fileList.Length.ToString());
 			_ncx = _ncx.Replace("##UUID##", uid);
 			WriteFile(dstPath + @"OPS\index.ncx", _ncx);
-
-			if (dstPath.EndsWith(@"\") == false) {
-				dstPath += @"\";
-			}
 
 			Directory.CreateDirectory(dstPath + @"META-INF");
 
@@ -185,9 +186,9 @@ namespace ComicToEPUB
 			}
 
 			dstPath += @"OPS\";
-			_opf = _opf.Replace(@"##Title##", bookTitle);
-			_opf = _opf.Replace(@"##Author##", bookAuthor);
-			_opf = _opf.Replace(@"##Date##", bookDate);
+			_opf = _opf.Replace(@"##Title##", SecurityElement.Escape(bookTitle));
+			_opf = _opf.Replace(@"##Author##", SecurityElement.Escape(bookAuthor));
+			_opf = _opf.Replace(@"##Date##", SecurityElement.Escape(bookDate));
 			_opf = _opf.Replace(@"##UUID##", uid);
 			_opf = _opf.Replace(@"##files##", fileListValue);
 			_opf = _opf.Replace(@"##spinefiles##", fileListSpine);			
@@ -220,7 +221,7 @@ namespace ComicToEPUB
 <table summary="""" border=""0"" style=""width: 100%"" cellspacing=""0"" cellpadding=""0"">
 <tbody>
 <tr>
-<td align=""center""><img alt=""" + src + @""" src=""images/" + src + @""" /></td>
+<td align=""center""><img alt=""" + SecurityElement.Escape(src) + @""" src=""images/" + SecurityElement.Escape(src) + @""" /></td>
 </tr>
 </tbody>
 </table>
@@ -251,10 +252,9 @@ namespace ComicToEPUB
 			for (i=0; i<files.Length; i++) {
 				string  id;
 
-				// Dots become dashes in the item id, so a.b.png becomes a-b-png. Two names that
-				// differ only by a dot or a dash would get the same id.
-				output += "<item id=\"" + files[i].Replace('.', '-') + 
-					"\" href=\"images/" + files[i] + "\" media-type=\"" +
+				// The image id is numbered like the page id, so it is a valid XML id and unique.
+				output += "<item id=\"img" + string.Format(@"{0:000}", i + 1) + 
+					"\" href=\"images/" + SecurityElement.Escape(files[i]) + "\" media-type=\"" +
 					GetMediaType(files[i]) + "\" />\n";
 
 				// The page id uses i + 1 to match the spine numbering in CreateEPUB.

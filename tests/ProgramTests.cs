@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Xunit;
 
 namespace ComicToEPUB.Tests
@@ -76,6 +77,44 @@ namespace ComicToEPUB.Tests
 			Assert.Contains("name=\"dtb:totalPageCount\" content=\"6\"", ncx);
 			Assert.Contains("name=\"dtb:uid\" content=\"" + uid + "\"", ncx);
 			Assert.NotEqual("", uid);
+			Directory.Delete(root, true);
+		}
+
+		/// <summary>
+		/// A book folder named without a separator, a title and author with markup characters, and
+		/// pages named with a leading digit or apart only by a dot or a dash, still give a valid
+		/// package inside the book folder.
+		/// </summary>
+		[Fact]
+		public void WritesValidPackageForAwkwardNames()
+		{
+			string root;
+			string oldDir;
+			XmlDocument opf;
+			string[] ids;
+
+			root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("n"));
+			Directory.CreateDirectory(Path.Combine(root, "pages"));
+			foreach (string name in new[] { "1.png", "a.b.png", "a-b.png" }) {
+				File.WriteAllText(Path.Combine(root, "pages", name), name);
+			}
+
+			oldDir = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = root;
+			try {
+				Assert.Equal(0, Program.Main(new[] { "pages/", "book", "Ann <Author>", "Tom & Jerry", "2026" }));
+			} finally {
+				Environment.CurrentDirectory = oldDir;
+			}
+
+			Assert.Equal(new[] { "book", "pages" }, Directory.GetFileSystemEntries(root).Select(Path.GetFileName).OrderBy(n => n));
+			opf = new XmlDocument();
+			opf.Load(Path.Combine(root, "book", "OPS", "volume.opf"));
+			Assert.Equal("Tom & Jerry", opf.GetElementsByTagName("dc:title")[0].InnerText);
+			Assert.Equal("Ann <Author>", opf.GetElementsByTagName("dc:creator")[0].InnerText);
+			ids = opf.GetElementsByTagName("item").Cast<XmlElement>().Select(e => e.GetAttribute("id")).ToArray();
+			Assert.Equal(ids.Length, ids.Distinct().Count());
+			Assert.All(ids, id => XmlConvert.VerifyNCName(id));
 			Directory.Delete(root, true);
 		}
 
