@@ -20,7 +20,6 @@ namespace ComicToEPUB.Tests
 		public void WritesBookWithPagesInNameOrder()
 		{
 			string root;
-			string oldDir;
 			string ops;
 			string opf;
 			string ncx;
@@ -39,13 +38,7 @@ namespace ComicToEPUB.Tests
 			}
 			File.WriteAllText(Path.Combine(root, "pages", "notes.txt"), "not a page");
 
-			oldDir = Environment.CurrentDirectory;
-			Environment.CurrentDirectory = root;
-			try {
-				Assert.Equal(0, Program.Main(new[] { "pages/", "book/", "Ann Author", "My Comic", "2026" }));
-			} finally {
-				Environment.CurrentDirectory = oldDir;
-			}
+			Assert.Equal(0, RunIn(root, "pages/", "book/", "Ann Author", "My Comic", "2026"));
 
 			ops = Path.Combine(root, "book", "OPS");
 			Assert.Equal("application/epub+zip", File.ReadAllText(Path.Combine(root, "book", "mimetype")));
@@ -89,7 +82,6 @@ namespace ComicToEPUB.Tests
 		public void WritesValidPackageForAwkwardNames()
 		{
 			string root;
-			string oldDir;
 			XmlDocument opf;
 			string[] ids;
 
@@ -99,13 +91,7 @@ namespace ComicToEPUB.Tests
 				File.WriteAllText(Path.Combine(root, "pages", name), name);
 			}
 
-			oldDir = Environment.CurrentDirectory;
-			Environment.CurrentDirectory = root;
-			try {
-				Assert.Equal(0, Program.Main(new[] { "pages/", "book", "Ann <Author>", "Tom & Jerry", "2026" }));
-			} finally {
-				Environment.CurrentDirectory = oldDir;
-			}
+			Assert.Equal(0, RunIn(root, "pages/", "book", "Ann <Author>", "Tom & Jerry", "2026"));
 
 			Assert.Equal(new[] { "book", "pages" }, Directory.GetFileSystemEntries(root).Select(Path.GetFileName).OrderBy(n => n));
 			opf = new XmlDocument();
@@ -116,6 +102,22 @@ namespace ComicToEPUB.Tests
 			Assert.Equal(ids.Length, ids.Distinct().Count());
 			Assert.All(ids, id => XmlConvert.VerifyNCName(id));
 			Directory.Delete(root, true);
+		}
+
+		/// <summary>
+		/// Runs the program from the given folder, as a user does, and returns its exit code.
+		/// </summary>
+		private static int RunIn(string root, params string[] args)
+		{
+			string oldDir;
+
+			oldDir = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = root;
+			try {
+				return Program.Main(args);
+			} finally {
+				Environment.CurrentDirectory = oldDir;
+			}
 		}
 
 		/// <summary>
